@@ -233,7 +233,7 @@ public class Scene
     };
 
     // Four triangles on four vertices, each vertex bound to one of two bones.
-    private static Mesh Body() => new Mesh
+    public static Mesh Body() => new Mesh
     {
         vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(0, 0, 1) },
         triangles = new[] { 0, 2, 1, 0, 3, 2, 0, 1, 3, 1, 2, 3 },
