@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using CrossPlatformTriQuadWireframeShader;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.UI;
 
 public class Scene
@@ -14,7 +15,7 @@ public class Scene
     public readonly Camera camera;
     public readonly CameraController cameraController;
     public readonly TimelineManager timeline;
-    public readonly MotionController motion;
+    private readonly MotionController motion;
     public readonly Animation legacyAnimation;
     public readonly ColorChangeEvent colorChangeEvent = new ColorChangeEvent();
     private readonly List<GameObject> toggled = new List<GameObject>();
@@ -62,7 +63,7 @@ public class Scene
         background.AddComponent<FullscreenRawImage>();
 
         timeline = Make("Timeline").AddComponent<TimelineManager>();
-        timeline.directors = new List<UnityEngine.Playables.PlayableDirector>();
+        timeline.directors = new List<PlayableDirector>();
         timeline.views = new List<GameObject>();
         timeline.clips = new List<TimelineClipData>
         {
@@ -71,7 +72,7 @@ public class Scene
         };
         for (int i = 0; i < timeline.clips.Count; i++)
         {
-            timeline.directors.Add(Make("Director" + i).AddComponent<UnityEngine.Playables.PlayableDirector>());
+            timeline.directors.Add(Make("Director" + i).AddComponent<PlayableDirector>());
             timeline.views.Add(Make("View" + i));
         }
         DynamicTimelineClipLooper looper = Make("ClipLooper").AddComponent<DynamicTimelineClipLooper>();
@@ -100,7 +101,7 @@ public class Scene
         playables.speedSlider = Make("ActionSpeed").AddComponent<Slider>();
         playables.speedSlider.value = 1;
 
-        foreach (GameObject o in objects.ToList()) o.SendMessage("Start");
+        foreach (GameObject o in objects) o.SendMessage("Start");
         foreach (GameObject o in cameraController.wireframeGameObjects)
         {
             Mesh mesh = o.GetComponent<MeshFilter>()?.mesh ?? o.GetComponent<SkinnedMeshRenderer>().sharedMesh;
@@ -166,7 +167,7 @@ public class Scene
 
     private void Frame()
     {
-        foreach (GameObject o in objects.Where(o => o.activeSelf).ToList()) o.SendMessage("Update");
+        foreach (GameObject o in objects.Where(o => o.activeSelf)) o.SendMessage("Update");
         Input.mouseButtonsHeld.Clear();
         Input.axes.Clear();
     }
@@ -198,7 +199,7 @@ public class Scene
         Console.WriteLine($"camera: position {view.position}, forward {view.forward}, culling mask {Convert.ToString(camera.cullingMask, 2)}, background {camera.backgroundColor}");
         Console.WriteLine("shown: " + string.Join(", ", toggled.Select(o => $"{o.name} {(o.activeSelf ? "on" : "off")}")));
         int category = timeline.directors.FindIndex(d => d.gameObject.activeSelf);
-        UnityEngine.Playables.PlayableDirector director = timeline.directors[category];
+        PlayableDirector director = timeline.directors[category];
         Console.WriteLine($"timeline: category {category}, {director.state}, time {director.time:F2}, speed {director.playableGraph.GetRootPlayable(0).GetSpeed():F2}");
         Console.WriteLine($"animation: {motion.animationClips.Select(c => c.name).FirstOrDefault(legacyAnimation.IsPlaying) ?? "none"}");
         Console.WriteLine($"screen: {Screen.width}x{Screen.height}; image anchors {image.anchorMin}-{image.anchorMax}, offsets {image.offsetMin}-{image.offsetMax}, rect {image.rect.width}x{image.rect.height}");

@@ -41,7 +41,7 @@ namespace UnityEngine
         // Calls the method of that name on every component that has one, public or not.
         public void SendMessage(string methodName)
         {
-            foreach (Component component in components.ToList())
+            foreach (Component component in components)
             {
                 component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     ?.Invoke(component, null);
