@@ -18,7 +18,7 @@ public class Scene
     private readonly MotionController motion;
     public readonly Animation legacyAnimation;
     public readonly ColorChangeEvent colorChangeEvent = new ColorChangeEvent();
-    private readonly List<GameObject> toggled = new List<GameObject>();
+    public readonly List<GameObject> toggled = new List<GameObject>();
     private readonly RectTransform image;
 
     public Scene()

@@ -84,8 +84,6 @@ public class JobTests
     public void TogglesFlipTheirObjectsAndASecondPressRestoresThem()
     {
         CameraController c = scene.cameraController;
-        GameObject[] all = c.wireframeGameObjects.Concat(c.uiGameObjects)
-            .Concat(new[] { c.roomGameObject, c.colorPickerGameObject, c.howToGameObject }).ToArray();
         foreach ((string toggle, GameObject[] flipped) in new[]
         {
             ("Wireframe", c.wireframeGameObjects), ("Room", new[] { c.roomGameObject }), ("UI", c.uiGameObjects),
@@ -93,9 +91,9 @@ public class JobTests
         })
         {
             Run("press CameraController.Toggle" + toggle);
-            Assert.Equal(flipped, all.Where(o => !o.activeSelf));
+            Assert.Equal(flipped, scene.toggled.Where(o => !o.activeSelf));
             Run("press CameraController.Toggle" + toggle);
-            Assert.All(all, o => Assert.True(o.activeSelf));
+            Assert.All(scene.toggled, o => Assert.True(o.activeSelf));
         }
     }
 
