@@ -94,7 +94,7 @@ public class Scene
         motion.animationClips = Clips("Wave", "Bow");
         motion.actionButtons = motion.animationClips.Select(c => Make(c.name).AddComponent<Button>()).ToArray();
 
-        MotionControllerWithPlayables playables = Make("PlayablesMotion").AddComponent<MotionControllerWithPlayables>();
+        MotionControllerWithPlayables playables = Find("MotionButtons").AddComponent<MotionControllerWithPlayables>();
         playables.targetAnimator = Make("Model").AddComponent<Animator>();
         playables.animationClips = Clips("Dance", "Kick");
         playables.actionButtons = playables.animationClips.Select(c => Make(c.name).AddComponent<Button>()).ToArray();

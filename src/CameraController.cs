@@ -79,8 +79,10 @@ public class CameraController : MonoBehaviour
         float scroll = Input.GetAxis("Mouse ScrollWheel");
         if (scroll != 0)
         {
-            // Moves along the view direction; with zoomSpeed 10, a scroll of 0.1 moves 1 unit.
-            float zoom = scroll * zoomSpeed;
+            // Moves along the view direction; with zoomSpeed 10, a scroll of 0.1 moves 1 unit. The move
+            // is clamped so the distance to target stays between zoomMin and zoomMax.
+            float distance = Vector3.Distance(transform.position, target.position);
+            float zoom = Mathf.Clamp(scroll * zoomSpeed, distance - zoomMax, distance - zoomMin);
             Vector3 newPosition = transform.position + transform.forward * zoom;
             transform.position = newPosition;
         }

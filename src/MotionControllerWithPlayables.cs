@@ -20,7 +20,8 @@ public class MotionControllerWithPlayables : MonoBehaviour
 
     void Start()
     {
-        // Each component owns one graph, created here and destroyed in OnDisable.
+        // Each component owns one graph, created here and destroyed in OnDestroy: Start runs only
+        // once, so the graph lasts while the component is disabled and enabled again.
         playableGraph = PlayableGraph.Create("AnimationGraph");
         animationOutput = AnimationPlayableOutput.Create(playableGraph, "Animation", targetAnimator);
 
@@ -34,7 +35,7 @@ public class MotionControllerWithPlayables : MonoBehaviour
         speedSlider.onValueChanged.AddListener(OnSpeedChanged);
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         playableGraph.Destroy();
     }
@@ -54,6 +55,7 @@ public class MotionControllerWithPlayables : MonoBehaviour
         if (actionIndex >= 0 && actionIndex < animationClips.Length)
         {
             playableGraph.Stop();
+            if (clipPlayable.IsValid()) { playableGraph.DestroyPlayable(clipPlayable); }
             clipPlayable = AnimationClipPlayable.Create(playableGraph, animationClips[actionIndex]);
             animationOutput.SetSourcePlayable(clipPlayable);
             // A new playable starts at speed 1, so the slider's value is applied here; a slider at

@@ -198,6 +198,9 @@ public class JobTests
         Assert.Contains("plays Dance at speed 2", Run("slide ActionSpeed 2"));
         Assert.DoesNotContain("PlayableGraph", Run("press Dance"));
         Assert.Contains("plays Kick at speed 2", Run("press Kick"));
+        // Hiding and showing the UI that holds the controller leaves its graph usable.
+        Run("press CameraController.ToggleUI", "press CameraController.ToggleUI");
+        Assert.Contains("plays Dance at speed 2", Run("press Dance"));
     }
 
     [Fact]
@@ -207,6 +210,11 @@ public class JobTests
         Color r = Color.red, g = Color.green, b = Color.blue;
         // The first triangle's long edge lies opposite its red corner, the second's opposite its green one.
         Assert.Equal(new[] { r + r, g + r, b + r, r + g, g + g, b + g }, quad.colors);
+        // More triangles than 16-bit indices can give three vertices each.
+        MeshFilter filter = scene.Find("WireQuad").GetComponent<MeshFilter>();
+        filter.mesh = new Mesh { vertices = quad.vertices, triangles = Enumerable.Repeat(new[] { 0, 1, 2 }, 21846).SelectMany(t => t).ToArray() };
+        filter.gameObject.SendMessage("Start");
+        Assert.Equal(3 * 21846, filter.mesh.colors.Length);
     }
 
     [Fact]
@@ -219,6 +227,12 @@ public class JobTests
         GameObject quad = scene.Find("WireQuad");
         quad.GetComponent<MeshColoring>().meshType = MeshColoring.MeshType.SkinnedMesh;
         Assert.Contains("No mesh found on the object!", Capture(() => quad.SendMessage("Start")));
+        // A skinned mesh with no bones, whose bone weights are empty, is coloured too.
+        SkinnedMeshRenderer boneless = quad.AddComponent<SkinnedMeshRenderer>();
+        boneless.sharedMesh = Scene.Body();
+        boneless.sharedMesh.boneWeights = new BoneWeight[0];
+        quad.SendMessage("Start");
+        Assert.Equal(12, boneless.sharedMesh.colors.Length);
     }
 
     [Fact]

@@ -33,7 +33,7 @@ namespace CrossPlatformTriQuadWireframeShader
             {
                 // Normal mesh
                 MeshFilter meshFilter = GetComponent<MeshFilter>();
-                if (meshFilter != null) { mesh = meshFilter.mesh; }
+                if (meshFilter != null) { mesh = meshFilter.sharedMesh; }
             }
             else if (meshType == MeshType.SkinnedMesh)
             {
@@ -89,7 +89,7 @@ namespace CrossPlatformTriQuadWireframeShader
             Vector2[] uniqueUVs = new Vector2[originalTriangles.Length];
             int[] uniqueTriangles = new int[originalTriangles.Length];
             BoneWeight[] uniqueBoneWeights = null;
-            if (originalBoneWeights != null)
+            if (originalBoneWeights != null && originalBoneWeights.Length > 0)
             {
                 uniqueBoneWeights = new BoneWeight[originalTriangles.Length];
             }
@@ -113,6 +113,8 @@ namespace CrossPlatformTriQuadWireframeShader
             }
 
             Mesh uniqueMesh = new Mesh();
+            // 16-bit indices reach only 65535 vertices; over 21845 triangles need 32-bit ones.
+            if (uniqueVertices.Length > 65535) { uniqueMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32; }
             uniqueMesh.vertices = uniqueVertices;
             uniqueMesh.triangles = uniqueTriangles;
             if (originalUVs.Length > 0)

@@ -36,7 +36,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
-        public void SetActive(bool value) => activeSelf = value;
+
+        // As the engine does, a change of state calls OnEnable or OnDisable on the components.
+        public void SetActive(bool value)
+        {
+            if (activeSelf == value) return;
+            activeSelf = value;
+            SendMessage(value ? "OnEnable" : "OnDisable");
+        }
 
         // Calls the method of that name on every component that has one, public or not.
         public void SendMessage(string methodName)
@@ -235,6 +242,7 @@ namespace UnityEngine
             Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Clamp(float value, float min, float max) => Math.Min(Math.Max(value, min), max);
     }
 
     public static class Debug
@@ -253,7 +261,20 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
+        private Vector3[] vertexArray = new Vector3[0];
+        public Rendering.IndexFormat indexFormat = Rendering.IndexFormat.UInt16;
+
+        // As in the engine, 16-bit indices reach 65535 vertices at most; more are refused.
+        public Vector3[] vertices
+        {
+            get => vertexArray;
+            set
+            {
+                if (indexFormat == Rendering.IndexFormat.UInt16 && value.Length > 65535)
+                    Debug.LogError($"Mesh.vertices: {value.Length} vertices are too many for 16-bit indices");
+                else vertexArray = value;
+            }
+        }
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Color[] colors = new Color[0];
@@ -324,4 +345,9 @@ namespace UnityEngine
     }
 
     public class ExecuteInEditMode : Attribute { }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat { UInt16, UInt32 }
 }

@@ -74,6 +74,7 @@ namespace UnityEngine.Playables
     {
         private string name;
         private bool playing;
+        internal bool destroyed;
         internal Playable root;
 
         public static PlayableGraph Create(string name)
@@ -84,13 +85,37 @@ namespace UnityEngine.Playables
         }
 
         public Playable GetRootPlayable(int index) => root;
-        public void Stop() => playing = false;
-        public void Destroy() => playing = false;
+
+        public void Destroy()
+        {
+            destroyed = true;
+            playing = false;
+        }
+
+        public void Stop()
+        {
+            Validate();
+            playing = false;
+        }
 
         public void Play()
         {
+            Validate();
             playing = true;
             Report(root);
+        }
+
+        // A destroyed playable can't be played or given a speed again.
+        public void DestroyPlayable(Playable playable)
+        {
+            Validate();
+            playable.graph = null;
+        }
+
+        // As in the engine, a destroyed graph can't be used again.
+        private void Validate()
+        {
+            if (destroyed) throw new InvalidOperationException($"PlayableGraph {name} is destroyed");
         }
 
         // The engine would play the clip on the animator; this says what it plays and how fast.
@@ -133,7 +158,7 @@ namespace UnityEngine.Animations
             new AnimationClipPlayable { playable = new Playable { graph = graph, clip = clip } };
 
         public void SetSpeed(double value) => playable.SetSpeed(value);
-        public bool IsValid() => playable != null;
+        public bool IsValid() => playable?.graph != null && !playable.graph.destroyed;
         public static implicit operator Playable(AnimationClipPlayable clipPlayable) => clipPlayable.playable;
     }
 
