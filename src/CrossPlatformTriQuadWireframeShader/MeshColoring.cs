@@ -58,8 +58,7 @@ namespace CrossPlatformTriQuadWireframeShader
             Mesh uniqueMesh = CreateMeshWithUniqueVertices(mesh, boneWeights);
 
             // Apply graph coloring to the unique mesh
-            Color[] colorsArray = ApplyGraphColoring(uniqueMesh);
-            uniqueMesh.colors = colorsArray;
+            uniqueMesh.colors = ApplyGraphColoring(uniqueMesh);
 
             // Recalculate normals
             uniqueMesh.RecalculateNormals();
@@ -136,7 +135,7 @@ namespace CrossPlatformTriQuadWireframeShader
             int[] triangles = mesh.triangles;
             Vector3[] vertices = mesh.vertices;
 
-            Color[] colors2 = new Color[vertexCount];
+            Color[] vertexColors = new Color[vertexCount];
 
             int[] colorAssignments = new int[vertexCount];
             for (int i = 0; i < colorAssignments.Length; i++)
@@ -178,7 +177,7 @@ namespace CrossPlatformTriQuadWireframeShader
                     if (colorsUsed[colorIndex])
                     {
                         colorAssignments[vertexIndex] = colorIndex;
-                        colors2[vertexIndex] = colors[colorIndex];
+                        vertexColors[vertexIndex] = colors[colorIndex];
                         break;
                     }
                 }
@@ -217,13 +216,13 @@ namespace CrossPlatformTriQuadWireframeShader
                     }
 
                     // Assign the color to all vertices of the triangle
-                    colors2[vertexIndex0] += new Color(quadColor.x, quadColor.y, quadColor.z);
-                    colors2[vertexIndex1] += new Color(quadColor.x, quadColor.y, quadColor.z);
-                    colors2[vertexIndex2] += new Color(quadColor.x, quadColor.y, quadColor.z);
+                    vertexColors[vertexIndex0] += new Color(quadColor.x, quadColor.y, quadColor.z);
+                    vertexColors[vertexIndex1] += new Color(quadColor.x, quadColor.y, quadColor.z);
+                    vertexColors[vertexIndex2] += new Color(quadColor.x, quadColor.y, quadColor.z);
                 }
             }
 
-            return colors2;
+            return vertexColors;
         }
     }
 }
