@@ -17,7 +17,7 @@ public class CameraController : MonoBehaviour
 
     public float cameraDistance = 10f;
 
-    public UnityEngine.Camera mainCamera;
+    public Camera mainCamera;
 
     public Transform target;
 
@@ -83,8 +83,7 @@ public class CameraController : MonoBehaviour
             // is clamped so the distance to target stays between zoomMin and zoomMax.
             float distance = Vector3.Distance(transform.position, target.position);
             float zoom = Mathf.Clamp(scroll * zoomSpeed, distance - zoomMax, distance - zoomMin);
-            Vector3 newPosition = transform.position + transform.forward * zoom;
-            transform.position = newPosition;
+            transform.position += transform.forward * zoom;
         }
 
         // Updating this on non-drag frames too keeps the first pan frame from jumping by the

@@ -23,7 +23,6 @@ public class FixedAspectRatio : MonoBehaviour
     void SetFixedAspectRatio()
     {
         int windowWidth = Screen.width;
-        int windowHeight = Screen.height;
 
         int newHeight = Mathf.RoundToInt(windowWidth / targetAspect);
         // false asks for windowed mode.
