@@ -9,8 +9,8 @@ using Xunit;
 // The scene and the engine's state are shared, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/JOBS.md through the example's scene, then the rules and error paths
-// that the jobs rest on.
+// One test for each thing the viewer does, through the example's scene, then the rules and error
+// paths that those rest on.
 public class JobTests
 {
     private readonly Scene scene = new Scene();
